@@ -1,0 +1,5 @@
+public enum Drivetrain {
+    FrontWheel,
+    RearWheel,
+    AllWheel
+}
