@@ -79,8 +79,8 @@ public static class Program {
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
                 continue;
-            if (words[0] == "wait") {
-                for (int i = (int)Math.Round(float.Parse(words[1]) / Time.deltaTime); i > 0 && !Application.quitRequested; i--)
+            if (words[0] == "wait" && words.Length == 2 && float.TryParse(words[1], out float seconds)) {
+                for (int i = (int)Math.Round(seconds / Time.deltaTime); i > 0 && !Application.quitRequested; i--)
                     Engine.Step();
             } else if (words[0] == "hold" || words[0] == "release") {
                 Input.touch = words[0] == "hold";

@@ -170,7 +170,6 @@ public class Transform : Component, IEnumerable {
     }
 
     public Vector3 up { get { return rotation * Vector3.up; } }
-    public Vector3 forward { get { return rotation * Vector3.forward; } }
 
     public void SetParent(Transform parent, bool worldPositionStays = true) {
         Vector3 pos = position;
