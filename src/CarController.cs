@@ -61,6 +61,10 @@ public class CarController : MonoBehaviour {
         GetSmoke();
         SetupWheels();
         GetDirections();
+        // Update turns toward these targets from the first frame, before any drift sets them.
+        targetBodyRotation = trans.rotation;
+        targetFLRotation = FLWheel.rotation;
+        targetFRRotation = FRWheel.rotation;
         currentRowStartPos = track.GetRowStartPosition(0);
         GameManager.instance.cam.RotateCam(currDirection, nextDirection);
         currentSpeed = 0;

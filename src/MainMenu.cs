@@ -153,6 +153,15 @@ public class MainMenu : MonoBehaviour
                 playbtn.SetActive(false);
             }
         }
+        // No best score unlocks a fifth car: it stays locked until locked5 is 1.
+        if (currentCar == 4)
+        {
+            lockecar2img.SetActive(false);
+            lockecar3img.SetActive(false);
+            lockecar4img.SetActive(false);
+            lockecar5img.SetActive(PlayerPrefs.GetInt("locked5") == 0);
+            playbtn.SetActive(PlayerPrefs.GetInt("locked5") == 1);
+        }
         // These blocks run after the lock blocks so that a flag of 1 always ends with the overlay
         // hidden and Play shown.
         if (carModels[currentCar] == carModels[1] && PlayerPrefs.GetInt("locked2") == 1)

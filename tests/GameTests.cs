@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -171,6 +172,18 @@ public class GameTests {
         menu.ScrollCar(1);
         Assert.True(Shown("lockecar3img"));
         Assert.False(Shown("playbtn"));
+
+        // A fifth car shows its own lock, whichever car came before it.
+        string fifth = Path.Combine(AppContext.BaseDirectory, "Resources", "CarsData", "Car5.json");
+        File.Copy(fifth.Replace("Car5", "Car4"), fifth);
+        try {
+            Load("MainMenuTD");
+            Get<MainMenu>().ScrollCar(-1);
+            Assert.True(Shown("lockecar5img"));
+            Assert.False(Shown("playbtn"));
+        } finally {
+            File.Delete(fifth);
+        }
     }
 
     [Fact]
@@ -186,6 +199,7 @@ public class GameTests {
 
         DriveTo(4f);
         Assert.Equal(0f, player.transform.position.x, 1);
+        Assert.Equal(Quaternion.identity, player.transform.rotation);
         Touch(true);
         Run(0.1f);
         Assert.True(skids.All(s => s.emit && s.Marks.Count > 0) && smoke.All(s => s.emission.enabled));

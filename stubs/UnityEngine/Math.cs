@@ -97,10 +97,7 @@ public struct Quaternion {
         return new Quaternion((f.x + r.z) / s, (f.y + u.z) / s, s / 4f, (r.y - u.x) / s);
     }
 
-    // An all-zero target, the default of a field never set, leaves the rotation as it is.
     public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta) {
-        if (to.x == 0 && to.y == 0 && to.z == 0 && to.w == 0)
-            return from;
         float dot = from.x * to.x + from.y * to.y + from.z * to.z + from.w * to.w;
         float half = MathF.Acos(MathF.Min(MathF.Abs(dot), 1f));
         float degrees = half * 360f / MathF.PI;
