@@ -223,17 +223,17 @@ public class CarController : MonoBehaviour {
             float distance;
 
             // acccelerate move a little if the car is faster - it's easier for the player to adjust
-            float multiplayer = 1f + currentSpeed / carInfo.topSpeed;
+            float multiplier = 1f + currentSpeed / carInfo.topSpeed;
 
             // The car is centred on the axis across the row. The step scales with the offset: an
             // offset of 2 at dt 0.02 and half top speed (factor 1.5) moves 0.06. MoveTowards never
             // overshoots.
             if (Mathf.Abs(currDirection.x) > Mathf.Abs(currDirection.z)) {
                 distance = Mathf.Abs(trans.position.z - currentRowStartPos.z);
-                trans.position = Vector3.MoveTowards(trans.position, new Vector3(trans.position.x, trans.position.y, currentRowStartPos.z), distance * Time.deltaTime * multiplayer);
+                trans.position = Vector3.MoveTowards(trans.position, new Vector3(trans.position.x, trans.position.y, currentRowStartPos.z), distance * Time.deltaTime * multiplier);
             } else {
                 distance = Mathf.Abs(trans.position.x - currentRowStartPos.x);
-                trans.position = Vector3.MoveTowards(trans.position, new Vector3(currentRowStartPos.x, trans.position.y, trans.position.z), distance * Time.deltaTime * multiplayer);
+                trans.position = Vector3.MoveTowards(trans.position, new Vector3(currentRowStartPos.x, trans.position.y, trans.position.z), distance * Time.deltaTime * multiplier);
             }
         }
     }
