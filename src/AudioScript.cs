@@ -21,8 +21,8 @@ public class AudioScript : MonoBehaviour {
 	private AudioSource bgMusicAudioSource;
 	private AudioSource missSource;
 	private AudioSource axeSource;
-	private AudioSource snorSource2;
-	private AudioSource snorSource4;
+	private AudioSource kickGroundSource;
+	private AudioSource lookAroundSource;
 	private AudioSource eatingSource;
 	private AudioSource buttonClickSource;
 	private AudioSource trotClipSource;
@@ -60,8 +60,8 @@ public class AudioScript : MonoBehaviour {
 		bgMusicAudioSource = getAudioSource (bgMusic, true, true, 0.4f); // -1
 		missSource = getAudioSource (missClip, false, false, 1f); // 2
 		axeSource = getAudioSource (axeClip, false, false, 1f); // 5
-		snorSource2 = getAudioSource (kickGroundClip, false, false, 0.3f); // 3
-		snorSource4 = getAudioSource (lookAroundClip, false, false, 1f); // 4
+		kickGroundSource = getAudioSource (kickGroundClip, false, false, 0.3f); // 3
+		lookAroundSource = getAudioSource (lookAroundClip, false, false, 1f); // 4
 		eatingSource = getAudioSource (eatingClip, false, false, 0.1f);
 		trotClipSource = getAudioSource (trotClip, false, false, 0.1f);
 		// This source loops, so it keeps playing until code 555 or stopWalkingSound stops it.
@@ -89,9 +89,9 @@ public class AudioScript : MonoBehaviour {
 			buttonClickSource.Play ();
 		} else if (animation == 1) {
 		} else if (animation == 3) {
-			snorSource2.Play ();
+			kickGroundSource.Play ();
 		} else if (animation == 4) {
-			snorSource4.Play ();
+			lookAroundSource.Play ();
 		} else if (animation == 2) {
 			missSource.Play ();
 		} else if (animation == -1) {
